@@ -1,0 +1,28 @@
+using Fensabex.Application.ArScan;
+using Fensabex.Application.Interact;
+using Fensabex.Application.Settings;
+using Fensabex.Application.SharePic;
+using Fensabex.Application.Share;
+using uFrame.Kernel;
+
+namespace Fensabex.Application.Common
+{
+    /// <summary>
+    /// Registers the common services when the kernel loads.
+    /// </summary>
+    public class CommonLoader : SystemLoader
+    {
+        public override void Load()
+        {
+            base.Load();
+
+            // PersistenceService is registered before SettingService, which loads its data from
+            // it.
+            Container.RegisterService(new PersistenceService());
+            Container.RegisterService(new SettingService());
+            Container.RegisterService(new GuiService());
+            Container.RegisterService(new CommonService());
+            Container.RegisterService(new VideoUrlService());
+        }
+    }
+}
