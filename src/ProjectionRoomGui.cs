@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Fensabex.Application.Models;
 using Fensabex.Infrastructure;
 using TaldeTec;
 using System.Collections.Generic;

@@ -115,7 +115,7 @@ public class TimerService : SystemServiceMonoBehavior
     /// Takes the oldest free timer first; when none are free a new component is added, so the pool
     /// only grows.
     /// </summary>
-    public Timer BorrowTimer(float interval, int repeatCount)
+    public Timer BorrowTimer(float interval, int repeatCount = 1)
     {
         Timer timer;
         if (freeTimers.Count > 0)

@@ -11,7 +11,7 @@ namespace Fensabex.Infrastructure
 
         private void Awake()
         {
-            if (Application.platform == RuntimePlatform.Android)
+            if (UnityEngine.Application.platform == RuntimePlatform.Android)
             {
                 // dimmed is the inverse of statusBar: showing status and notifications means not
                 // dimmed. Applied only on Android.

@@ -30,10 +30,10 @@ namespace Fensabex.Infrastructure
 
         public static string StreamingPath(string relPath)
         {
-            var platformName = PlatformPath.ToString(Application.platform);
+            var platformName = PlatformPath.ToString(UnityEngine.Application.platform);
             // For relPath "ui/a.bundle" on Android this gives streamingAssetsPath +
             // "/Android/ui/a.bundle".
-            platformName = string.Format("{0}/{1}/{2}", Application.streamingAssetsPath, platformName, relPath);
+            platformName = string.Format("{0}/{1}/{2}", UnityEngine.Application.streamingAssetsPath, platformName, relPath);
             Debug.LogError("streamingpath:" + platformName);
             return platformName;
         }

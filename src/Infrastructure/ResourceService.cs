@@ -264,7 +264,7 @@ namespace Fensabex.Infrastructure
         public string GetInnerVideoUrl(string videoName)
         {
             // Unlike the remote URL, this adds its own "/" after streamingAssetsPath.
-            return string.Format("{0}/InnerVideos/{1}", Application.streamingAssetsPath, videoName);
+            return string.Format("{0}/InnerVideos/{1}", UnityEngine.Application.streamingAssetsPath, videoName);
         }
         #endregion
                 

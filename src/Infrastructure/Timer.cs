@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using FensaBex.Infrastructure.Delegates;
+using Notifier = FensaBex.Common.Delegates.Notifier;
 
 namespace Fensabex.Infrastructure
 {

@@ -1,8 +1,5 @@
-using Fensabex.Application.ArScan;
-using Fensabex.Application.Interact;
 using Fensabex.Application.Settings;
 using Fensabex.Application.SharePic;
-using Fensabex.Application.Share;
 using uFrame.Kernel;
 
 namespace Fensabex.Application.Common

@@ -1,5 +1,4 @@
 using Fensabex.Application;
-using Fensabex.Application.ArScan;
 using Fensabex.Infrastructure;
 using UniRx;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using FensaBex.Infrastructure;
 using Fensabex.Infrastructure;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using AssetBundles;
-using FensaBex.Infrastructure;
 using Fensabex.Application;
 using Fensabex.Application.Common;
 using Fensabex.Infrastructure;

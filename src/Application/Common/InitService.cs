@@ -1,5 +1,3 @@
-using FensaBex.Infrastructure;
-using FensaBex.Infrastructure.Extensions;
 using Fensabex.Application;
 using Fensabex.Infrastructure;
 using System.Collections;

@@ -1,5 +1,4 @@
 using Fensabex.Application.Common;
-using Fensabex.Application.Scene6;
 using Fensabex.Infrastructure;
 using UnityEngine;
 using uFrame.IOC;

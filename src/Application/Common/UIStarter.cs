@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.iOS;
 using UnityEngine.UI;
-using Fensabex.Application.ArScan;
 using Fensabex.Application.Modules.Main;
 using Fensabex.Infrastructure;
 using uFrame.Kernel;

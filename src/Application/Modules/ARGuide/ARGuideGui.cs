@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Video;
 using UnityEngine.UI;
 using Vuforia;
-using FensaBex.Infrastructure;
 using UnityEngine.Networking;
 using Fensabex.Application.Common;
 using System;
