@@ -67,12 +67,14 @@ public class TimerService : SystemServiceMonoBehavior
     }
 
     /// <summary>
-    /// Timers live on their own GameObject so Dispose can destroy them all together.
+    /// Timers live on their own GameObject so Dispose can destroy them all together; it is kept
+    /// across scene loads, as the service is.
     /// </summary>
     protected void Awake()
     {
         timerGO = new GameObject();
         timerGO.name = "TimerCpts";
+        DontDestroyOnLoad(timerGO);
         freeTimers = new List<Timer>();
     }
 

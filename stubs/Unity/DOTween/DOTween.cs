@@ -43,6 +43,12 @@ namespace DG.Tweening
             EnsureUpdater();
         }
 
+        internal static void Reset()
+        {
+            Active.Clear();
+            _updater = null;
+        }
+
         internal static void Add(Tween tween)
         {
             EnsureUpdater();

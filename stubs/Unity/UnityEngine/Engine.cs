@@ -49,6 +49,10 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
+            foreach (var root in SceneRecord.Loaded.Concat(new[] { SceneRecord.DontDestroy }).SelectMany(scene => scene.Roots).ToList())
+            {
+                Guard(() => DestroyNow(root));
+            }
             Behaviours.Clear();
             Coroutines.Clear();
             Invokes.Clear();
@@ -63,7 +67,29 @@ namespace UnityEngine
             SceneRecord.Reset();
             SceneManager.ResetLoads();
             PlayerPrefs.Reload();
+            DG.Tweening.DOTween.Reset();
+            AssetBundles.AssetBundleManager.Reset();
+            uFrame.Kernel.uFrameKernel.Reset();
+            Vuforia.CameraDevice.Reset();
             SynchronizationContext.SetSynchronizationContext(Context);
+        }
+
+        /// <summary>
+        /// Builds prefab assets: objects made in build belong to no scene and get no lifecycle
+        /// calls until they are instantiated.
+        /// </summary>
+        public static void BuildAssets(Action build)
+        {
+            var building = SceneRecord.Building;
+            SceneRecord.Building = SceneRecord.Assets;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                SceneRecord.Building = building;
+            }
         }
 
         /// <summary>
@@ -394,6 +420,7 @@ namespace UnityEngine
                     {
                         DestroyComponent(component);
                     }
+                    go.LiveActive = false;
                     var parent = go.transform.parent;
                     if (parent != null)
                     {

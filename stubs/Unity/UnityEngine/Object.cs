@@ -196,6 +196,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            if (IsDestroyed)
+            {
+                throw new MissingReferenceException($"The object of type 'GameObject' has been destroyed but you are still trying to access it. ({name})");
+            }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (GetComponent(require.m_Type) == null)
@@ -301,6 +305,13 @@ namespace UnityEngine
             SceneField = scene;
             scene.Roots.Add(this);
             Engine.RefreshActive(this);
+        }
+    }
+
+    public sealed class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 

@@ -71,9 +71,9 @@ namespace uFrame.Kernel
         }
 
         /// <summary>
-        /// Stand-in only: forgets the kernel, its services and subscriptions (a fresh phone start).
+        /// Forgets the kernel, its services and subscriptions (the engine's fresh start).
         /// </summary>
-        public static void ResetKernel()
+        internal static void Reset()
         {
             Subjects.Clear();
             Waiting.Clear();
@@ -111,7 +111,7 @@ namespace uFrame.Kernel
             var loader = sceneComponent == null ? null : GetComponentsInChildren<ISceneLoader>(true).FirstOrDefault(l => l.SceneType == sceneComponent.GetType());
             if (loader != null)
             {
-                yield return StartCoroutine(loader.Unload(sceneComponent));
+                yield return loader.Unload(sceneComponent);
             }
             UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(sceneName);
         }
