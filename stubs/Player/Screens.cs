@@ -227,7 +227,9 @@ namespace StubPlayer
         {
             var t = Screen<ARGuideGui>();
             Ui.Button(t, "BackBtn", "返回", -300, 600);
-            Ui.Image(Ui.Button(t, "LightBtn", "闪光灯", 300, 600).transform, "Off", 0, 0, 60, 60);
+            var light = Ui.Image(t, "LightBtn", 300, 600, 160, 64).transform;
+            Ui.Image(light, "Off", 0, 0, 60, 60);
+            Ui.Text(light, "Text", "闪光灯");
             Ui.Button(t, "HelpBtn", "帮助", 300, 480);
             Ui.Button(t, "RefreshBtn", "重新扫描", 300, -600);
             Ui.Image(Ui.Image(t, "Scan", 0, -450, 120, 120).transform, "Searching", 0, 0, 120, 120);
