@@ -22,7 +22,7 @@ namespace Fensabex.Tests
         private readonly StringWriter _output = new StringWriter();
         private readonly TextWriter _console = Console.Out;
 
-        public App(bool serverUp = true, bool firstRun = true, string playerData = null)
+        public App(bool serverUp = true, bool firstRun = true, string playerData = null, bool boot = true)
         {
             PlayerData = playerData ?? Directory.CreateTempSubdirectory("player").FullName;
             if (!firstRun)
@@ -38,7 +38,14 @@ namespace Fensabex.Tests
                 Server.Start();
             }
             Phone.Wait = Engine.RunFixed;
-            Phone.Boot();
+            if (boot)
+            {
+                Phone.Boot();
+            }
+            else
+            {
+                Engine.Reset();
+            }
         }
 
         public string PlayerData { get; }

@@ -241,7 +241,7 @@ namespace Fensabex.Tests
                 Assert.Equal(450, picture.width);
                 Assert.Equal("已保存", App.Text("DownloadTxt"));
                 app.Run("click ShareQQBtn", "wait 0.5");
-                Assert.Contains("[share] QQ: {\"imagePath\":\"" + Path.Combine(app.PlayerData, "ScreenShot.png"), app.Output);
+                Assert.Contains("[share] QQ: {\"contentType\":2,\"shareType\":2,\"imagePath\":\"" + Path.Combine(app.PlayerData, "ScreenShot.png") + "\"}", app.Output);
                 Assert.Equal("分享成功", App.Text("Toast/Text"));
                 var model = App.Find("0").GetComponent<FensaBex.Common.DragObject>();
                 Assert.False(model.enabled);

@@ -2,6 +2,7 @@
 // and are not rebuilt. It prints what it is asked to share and answers through the handlers:
 // sharing answers Success; sign-in and user info are not available here and answer Fail.
 using System.Collections;
+using System.Collections.Specialized;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -38,7 +39,7 @@ namespace cn.sharesdk.unity3d
     /// </summary>
     public sealed class ShareContent
     {
-        internal readonly Hashtable Fields = new Hashtable();
+        internal readonly OrderedDictionary Fields = new OrderedDictionary();
 
         public void SetContentType(int type) => Fields["contentType"] = type;
 
