@@ -69,14 +69,21 @@ namespace AssetBundles
         }
 
         /// <summary>
-        /// Starts loading the bundle (once), through the cache at the manifest's hash.
+        /// Starts loading the bundle (once), through the cache at the manifest's hash; false
+        /// while the manifest is not loaded.
         /// </summary>
-        internal static void RequestBundle(string bundleName)
+        private static bool RequestBundle(string bundleName)
         {
+            if (AssetBundleManifestObject == null)
+            {
+                Debug.LogError("Please initialize AssetBundleManifest by calling AssetBundleManager.Initialize()");
+                return false;
+            }
             if (!Loaded.ContainsKey(bundleName) && !Downloads.ContainsKey(bundleName))
             {
                 Downloads[bundleName] = WWW.LoadFromCacheOrDownload(BundleUrl(bundleName), AssetBundleManifestObject.GetAssetBundleHash(bundleName));
             }
+            return true;
         }
 
         /// <summary>
@@ -107,24 +114,12 @@ namespace AssetBundles
         /// </summary>
         public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type)
         {
-            if (AssetBundleManifestObject == null)
-            {
-                Debug.LogError("Please initialize AssetBundleManifest by calling AssetBundleManager.Initialize()");
-                return null;
-            }
-            RequestBundle(assetBundleName);
-            return new AssetBundleLoadAssetOperation(assetBundleName, assetName, type);
+            return RequestBundle(assetBundleName) ? new AssetBundleLoadAssetOperation(assetBundleName, assetName, type) : null;
         }
 
         public static AssetBundleLoadOperation LoadLevelAsync(string assetBundleName, string levelName, bool isAdditive)
         {
-            if (AssetBundleManifestObject == null)
-            {
-                Debug.LogError("Please initialize AssetBundleManifest by calling AssetBundleManager.Initialize()");
-                return null;
-            }
-            RequestBundle(assetBundleName);
-            return new AssetBundleLoadLevelOperation(assetBundleName, levelName, isAdditive);
+            return RequestBundle(assetBundleName) ? new AssetBundleLoadLevelOperation(assetBundleName, levelName, isAdditive) : null;
         }
     }
 

@@ -59,8 +59,6 @@ namespace easyar
 
         public bool OnSome { get; }
 
-        public bool OnNone => !OnSome;
-
         public T Value { get; }
     }
 

@@ -28,10 +28,8 @@ namespace cn.sharesdk.unity3d
 
     public static class ContentType
     {
-        public const int Auto = 0;
         public const int Text = 1;
         public const int Image = 2;
-        public const int Webpage = 4;
     }
 
     /// <summary>

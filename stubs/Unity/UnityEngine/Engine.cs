@@ -40,11 +40,6 @@ namespace UnityEngine
         public static readonly Queue<Event> PendingGuiEvents = new Queue<Event>();
 
         /// <summary>
-        /// Called at the start of each frame, before Start and Update (the player feeds input here).
-        /// </summary>
-        public static event Action BeforeFrame;
-
-        /// <summary>
         /// Resets the engine to a fresh state: no scenes, objects, time or input.
         /// </summary>
         public static void Reset()
@@ -58,7 +53,7 @@ namespace UnityEngine
             Invokes.Clear();
             Destroys.Clear();
             PendingGuiEvents.Clear();
-            BeforeFrame = null;
+            Context.Clear();
             QuitRequested = false;
             _host = null;
             _fixedAccumulator = 0;
@@ -166,7 +161,6 @@ namespace UnityEngine
         {
             SynchronizationContext.SetSynchronizationContext(Context);
             Time.BeginFrame(deltaTime);
-            BeforeFrame?.Invoke();
             SceneManager.ProcessLoads();
             RunStarts();
 
@@ -633,6 +627,8 @@ namespace UnityEngine
             public override void Send(SendOrPostCallback d, object state) => d(state);
 
             public override SynchronizationContext CreateCopy() => this;
+
+            public void Clear() => _queue.Clear();
 
             public void Drain()
             {

@@ -43,7 +43,6 @@ namespace UnityEngine
         private static Touch[] _touches = new Touch[0];
         private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         private static bool _mouseHeld;
-        private static bool _mouseDown;
         private static bool _mouseUp;
 
         public static int touchCount => _touches.Length;
@@ -55,8 +54,6 @@ namespace UnityEngine
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         public static bool GetMouseButton(int button) => button == 0 && _mouseHeld;
-
-        public static bool GetMouseButtonDown(int button) => button == 0 && _mouseDown;
 
         public static bool GetMouseButtonUp(int button) => button == 0 && _mouseUp;
 
@@ -76,7 +73,6 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool held)
         {
             mousePosition = position;
-            _mouseDown |= held && !_mouseHeld;
             _mouseUp |= !held && _mouseHeld;
             _mouseHeld = held;
         }
@@ -92,7 +88,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             KeysDown.Clear();
-            _mouseDown = false;
             _mouseUp = false;
         }
 

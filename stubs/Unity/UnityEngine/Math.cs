@@ -23,8 +23,6 @@ namespace UnityEngine
 
         public static int FloorToInt(float f) => (int)Math.Floor(f);
 
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 
         public static float Sqrt(float f) => (float)Math.Sqrt(f);

@@ -45,8 +45,6 @@ namespace UnityEngine
 
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
-
         internal static bool IsNull(Object obj) => obj is null || obj.IsDestroyed;
 
         /// <summary>

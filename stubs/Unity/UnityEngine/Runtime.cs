@@ -269,8 +269,6 @@ namespace UnityEngine
 
         internal static Hash128 Compute(byte[] data) => new Hash128(Convert.ToHexString(System.Security.Cryptography.MD5.HashData(data)).ToLowerInvariant());
 
-        public bool isValid => _hex != null;
-
         public override string ToString() => _hex ?? "00000000000000000000000000000000";
     }
 

@@ -77,8 +77,6 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation { isDone = true };
         }
 
-        public static Scene GetActiveScene() => new Scene(SceneRecord.Active);
-
         public static Scene GetSceneByName(string name) => new Scene(SceneRecord.Loaded.FirstOrDefault(s => s.Name == name));
 
         public static int sceneCount => SceneRecord.Loaded.Count;

@@ -6,12 +6,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1,
-    }
-
     /// <summary>
     /// Position, rotation and scale of an object, and its place in the hierarchy.
     /// </summary>
@@ -77,20 +71,10 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 point) => worldToLocalMatrix.MultiplyPoint3x4(point);
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var turn = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRotation * turn;
-            }
-            else
-            {
-                rotation = turn * rotation;
-            }
-        }
+        /// <summary>
+        /// Turns by Euler angles about the object's own axes.
+        /// </summary>
+        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -171,15 +155,10 @@ namespace UnityEngine
             return false;
         }
 
-        private List<Transform> Siblings => _parent != null ? _parent.Children : gameObject.SceneField.Roots.ConvertAll(g => g.transform);
-
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent != null)
             {
-                Children.Remove(this);
                 _parent.Children.Remove(this);
                 _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
             }
