@@ -73,10 +73,10 @@ namespace StubPlayer
                         Pinch(Number(words[1]), Number(words[2]));
                         break;
                     case "see":
-                        Camera(words[1], true);
+                        Track(words[1], true);
                         break;
                     case "lose":
-                        Camera(words[1], false);
+                        Track(words[1], false);
                         break;
                     case "back":
                         Input.PressKey(KeyCode.Escape);
@@ -294,7 +294,7 @@ namespace StubPlayer
             Input.SetTouches();
         }
 
-        private static void Camera(string target, bool seen)
+        private static void Track(string target, bool seen)
         {
             var tracker = UnityEngine.Object.FindObjectOfType<ImageTrackerBehaviour>();
             var done = tracker != null && (seen ? tracker.See(target) : tracker.Lose(target));
