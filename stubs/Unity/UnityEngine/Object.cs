@@ -389,12 +389,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var method = Engine.FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)method.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);

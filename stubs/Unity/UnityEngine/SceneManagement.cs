@@ -45,8 +45,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-
         /// <summary>
         /// The scene loads at the start of the next frame.
         /// </summary>
