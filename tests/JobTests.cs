@@ -111,10 +111,15 @@ namespace Fensabex.Tests
                 Assert.Equal(App.Find("FunctionStartPos").transform.position.x, panel.position.x, 1);
 
                 var buttons = new[] { "GuideBtn", "BuildBtn", "ARGuideBtn", "ShowBtn" }.Select(n => App.Find(n).GetComponent<MainBtnAni>()).ToList();
-                app.Run("wait 0.6");
-                var playing = buttons.Count(b => b.IsPlaying);
-                app.Run("wait 3");
-                Assert.Equal(playing + 1, buttons.Count(b => b.IsPlaying));
+                Assert.True(app.Until(() => buttons.Any(b => b.IsPlaying), 3));
+                var next = buttons.FindIndex(b => b.IsPlaying);
+                for (var turn = 0; turn < buttons.Count; turn++, next = (next + 1) % buttons.Count)
+                {
+                    Assert.True(app.Until(() => buttons[next].IsPlaying, 3));
+                    Assert.Single(buttons, b => b.IsPlaying);
+                    app.Run("wait 1.3");
+                    Assert.DoesNotContain(buttons, b => b.IsPlaying);
+                }
             }
         }
 

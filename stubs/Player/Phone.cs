@@ -323,6 +323,12 @@ namespace StubPlayer
             {
                 text.Append(string.Format(CultureInfo.InvariantCulture, " scale={0:0.##}", t.localScale.x));
             }
+            var euler = t.localEulerAngles;
+            var degrees = new[] { euler.x, euler.y, euler.z }.Select(angle => (int)Math.Round(angle) % 360).ToArray();
+            if (degrees.Any(angle => angle != 0))
+            {
+                text.Append($" rot=({string.Join(", ", degrees)})");
+            }
             foreach (var component in t.GetComponents<Component>())
             {
                 switch (component)
@@ -342,6 +348,9 @@ namespace StubPlayer
                         break;
                     case VideoPlayer video when video.url != null:
                         text.Append(string.Format(CultureInfo.InvariantCulture, " video={0} {1} {2:0.#}s", video.url, video.isPlaying ? "playing" : "stopped", video.time));
+                        break;
+                    case Animator animator when animator.enabled && animator.clip != null:
+                        text.Append(" animating");
                         break;
                     case AudioSource audio when audio.clip != null:
                         text.Append($" audio={audio.clip.name}{(audio.isPlaying ? " playing" : "")}");

@@ -64,7 +64,9 @@ namespace StubPlayer
             foreach (var (name, label, x, y) in buttons)
             {
                 var button = Ui.Button(t, name, label, x, y, 280, 220);
-                button.AddComponent<Animator>().enabled = false;
+                var shake = button.AddComponent<Animator>();
+                shake.clip = new AnimationClip { name = "Shake", length = 1.2f, endEvent = "AniCallback" };
+                shake.enabled = false;
                 button.AddComponent<MainBtnAni>();
             }
             Ui.Button(t, "FunctionBtn", "菜单", -310, 600, 90, 90);

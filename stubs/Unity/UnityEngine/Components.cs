@@ -1,6 +1,6 @@
 // Stand-in (plain) for Unity's engine, which can't run here: cameras, renderers, the animator,
 // physics (nothing to hit: there are no colliders in a stand-in scene), audio and the web camera.
-// No rendering happens; these hold their values.
+// No rendering happens; these hold their values, and the animator times its placeholder clip.
 using System;
 
 namespace UnityEngine
@@ -127,10 +127,47 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// A placeholder animation clip: no curves, only its length and the method that its end event
+    /// calls.
+    /// </summary>
+    public sealed class AnimationClip : Object
+    {
+        public float length;
+        public string endEvent;
+    }
+
+    /// <summary>
+    /// Plays its clip over and over while it is enabled. Each time the clip's length has passed, it
+    /// sends the clip's end event to the scripts on its object, as Unity does for an animation
+    /// event.
+    /// </summary>
     public sealed class Animator : Behaviour
     {
+        private float _clipTime;
+
+        /// <summary>
+        /// The stand-in's own: the clip that the animator's controller plays.
+        /// </summary>
+        public AnimationClip clip;
+
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
+        }
+
+        private void OnEnable() => _clipTime = 0;
+
+        private void Update()
+        {
+            if (clip == null || (_clipTime += Time.deltaTime) < clip.length)
+            {
+                return;
+            }
+            _clipTime = 0;
+            foreach (var script in GetComponents<MonoBehaviour>())
+            {
+                Engine.Call(script, clip.endEvent);
+            }
         }
     }
 
