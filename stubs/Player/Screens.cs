@@ -61,11 +61,12 @@ namespace StubPlayer
             var t = Screen<MainGui>();
             Ui.Image(t, "Bg", 0, 0, 750, 1334);
             var buttons = new[] { ("GuideBtn", "村庄导览", -170, 150), ("BuildBtn", "建筑模型", 170, 150), ("ARGuideBtn", "AR导览", -170, -150), ("ShowBtn", "投影室", 170, -150) };
+            var shakeClip = new AnimationClip { name = "Shake", length = 1.2f, endEvent = "AniCallback" };
             foreach (var (name, label, x, y) in buttons)
             {
                 var button = Ui.Button(t, name, label, x, y, 280, 220);
                 var shake = button.AddComponent<Animator>();
-                shake.clip = new AnimationClip { name = "Shake", length = 1.2f, endEvent = "AniCallback" };
+                shake.clip = shakeClip;
                 shake.enabled = false;
                 button.AddComponent<MainBtnAni>();
             }
