@@ -72,6 +72,12 @@ namespace Fensabex.Tests
                 Assert.True(app.Until(() => SceneManager.GetSceneByName("Main").isLoaded, 2));
                 Assert.False(SceneManager.GetSceneByName("CheckForUpdates").isLoaded);
             }
+            using (var app = new App())
+            {
+                File.Delete(Path.Combine(UnityEngine.Application.streamingAssetsPath, "AssetBundles", "Android", "audios"));
+                Assert.False(app.Until(() => App.Find("Complete") != null, 10));
+                Assert.False(SceneManager.GetSceneByName("Main").isLoaded);
+            }
         }
 
         [Fact]
@@ -225,10 +231,15 @@ namespace Fensabex.Tests
                 app.Run("click NextBtn");
                 Assert.NotNull(App.Find("Pose1"));
                 Assert.Null(App.Find("Pose0"));
+                Assert.Null(App.Find("TitlePlane"));
                 app.Run("click BackBtn");
                 Assert.Null(App.Find("CircleDisplay"));
+                Assert.NotNull(App.Find("TitlePlane"));
                 app.Run("click SelfieBtn");
                 Assert.NotNull(App.Find("Pose0"));
+                app.Run("back");
+                Assert.Null(App.Find("CircleDisplay"));
+                Assert.NotNull(App.Find("TitlePlane"));
             }
         }
 
@@ -273,6 +284,8 @@ namespace Fensabex.Tests
                 Assert.Equal(VideoRenderMode.RenderTexture, video.renderMode);
                 app.Run("see yezizhai3", "wait 0.5");
                 Assert.EndsWith("/Videos/yezizhai3.mp4", video.url);
+                Assert.True(video.isPlaying);
+                app.Run("lose yezizhai3", "see yezizhai5", "lose yezizhai5", "see yezizhai3", "wait 0.5");
                 Assert.True(video.isPlaying);
             }
         }

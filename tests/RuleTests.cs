@@ -143,6 +143,9 @@ namespace Fensabex.Tests
                 Assert.Contains("/services/app/Nothing/Get?Id=5 -> 404 (no Authorization)", app.Output);
                 Assert.Contains("HttpCode : 404", app.Output);
 
+                rest.BaseUrl = UrlHelper.GetResourceSeverUrl();
+                Assert.False(Await(rest.Get<bool>("Img/coco1.png"), app).Success);
+
                 app.Server.Stop();
                 Assert.False(Await(rest.Get<bool>("/NetChecker/Check"), app).Success);
             }
@@ -218,6 +221,9 @@ namespace Fensabex.Tests
                 Assert.Single(manager.GetAllLoadedGui().OfType<HelpGui>());
                 app.Run("wait 0.5");
                 Assert.Same(help, manager.LastLoadedGui);
+                help.Hide();
+                help.Show();
+                Assert.True(help.gameObject.activeSelf);
                 manager.Back();
                 app.Run("wait 0.5");
                 Assert.False(help.IsOpened);

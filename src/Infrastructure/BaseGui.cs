@@ -240,7 +240,8 @@ namespace Fensabex.Infrastructure
 
 
         /// <summary>
-        /// IsHide is set only when the panel was active.
+        /// IsHide is set only when the panel was active, and Show clears it, so Show brings back
+        /// only a panel that Hide put away.
         /// </summary>
         public virtual void Hide()
         {
@@ -256,6 +257,7 @@ namespace Fensabex.Infrastructure
             if (IsHide)
             {
                 gameObject.SetActive(true);
+                IsHide = false;
             }
         }
 

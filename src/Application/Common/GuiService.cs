@@ -48,8 +48,8 @@ namespace Fensabex.Application.Common
 
 			foreach (var gui in guis)
 			{
-				// Shows every screen that is not an AR scan screen, including ones already hidden
-				// before scanning began.
+				// Shows again the screens that entering hid; one that was closed before stays
+				// closed.
 				if (!(gui is BaseArScanGui))
 				{
 					gui.Show();

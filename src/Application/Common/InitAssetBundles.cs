@@ -34,7 +34,7 @@ namespace Fensabex.Application.Common
                 {
                     StartCoroutine(StartInit());
                 }
-            });
+            }).DisposeWith(this);
         }
 
         private IEnumerator StartInit()
@@ -58,6 +58,7 @@ namespace Fensabex.Application.Common
             {
                 Debug.LogError("无法下载AbInfos.json");
             }
+            wwwAbInfos.Dispose();
 
             // Without the file list nothing is downloaded, and no progress or finished event is
             // published.
@@ -92,8 +93,16 @@ namespace Fensabex.Application.Common
 
                 Debug.Log(string.Format("Load {0} is done, {1}. DownloadBytes: {2}, URL:{3}", x.FileName, _currentDownload.isDone, _currentDownload.bytesDownloaded, _currentDownload.url));
 
+                // A failed download stops the run, as a missing file list does, so the finished
+                // event never reports a bundle that is not in the cache.
+                var error = _currentDownload.error;
                 _currentDownload.Dispose();
                 _currentDownload = null;
+                if (!string.IsNullOrEmpty(error))
+                {
+                    Debug.LogError(error);
+                    yield break;
+                }
             }
 
             _progressValue = 1;

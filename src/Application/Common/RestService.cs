@@ -92,9 +92,16 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                // A body that is not valid JSON throws inside the callback, so the task is never
-                // completed and the await does not return.
-                var result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                // A body that is not valid JSON gives the default result as well.
+                AbpRestResult<T> result;
+                try
+                {
+                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                }
+                catch (JsonException)
+                {
+                    result = new AbpRestResult<T>();
+                }
                 tcs.SetResult(result);
             }));
 
@@ -116,7 +123,15 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                var result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                AbpRestResult<T> result;
+                try
+                {
+                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                }
+                catch (JsonException)
+                {
+                    result = new AbpRestResult<T>();
+                }
                 tcs.SetResult(result);
             }));
 
@@ -138,7 +153,15 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                var result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                AbpRestResult<T> result;
+                try
+                {
+                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                }
+                catch (JsonException)
+                {
+                    result = new AbpRestResult<T>();
+                }
                 tcs.SetResult(result);
             }));
             
@@ -163,7 +186,15 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                var result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                AbpRestResult<T> result;
+                try
+                {
+                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
+                }
+                catch (JsonException)
+                {
+                    result = new AbpRestResult<T>();
+                }
                 tcs.SetResult(result);
             }));
             

@@ -132,6 +132,8 @@ namespace Fensabex.Application.Modules.ARGuide
                         girdsModel.SetActive(false);
                         smtPlayer.SetActive(false);
                         models.GetComponent<AudioHelper>().Stop();
+                        timer?.Stop();
+                        scanTimer?.Stop();
                     }
                     if (videoCanvas.gameObject.activeSelf)
                     {
@@ -157,6 +159,8 @@ namespace Fensabex.Application.Modules.ARGuide
                     {
                         videoPlayer.Stop();
                     }
+                    // The stopped clip is forgotten, so its picture plays it again when seen next.
+                    preUrl = "";
                     if (videoCanvas.gameObject.activeSelf)
                     {
                         videoCanvas.gameObject.SetActive(false);
@@ -214,8 +218,8 @@ namespace Fensabex.Application.Modules.ARGuide
                 }
                 return;
             }
-            // Open and the refresh button both clear preUrl, so the same picture reloads its clip
-            // after either one.
+            // Open, the refresh button and the guide picture clear preUrl, so the same picture
+            // reloads its clip after any of them.
             preUrl = url;
             StartCoroutine(SetVideo(url, tran));
         }
@@ -373,7 +377,7 @@ namespace Fensabex.Application.Modules.ARGuide
         }
         private void HelpBtn_OnClick(GameObject obj)
         {
-            isHelp = !isHelp;
+            isHelp = !helpPlane.activeSelf;
             helpPlane.SetActive(isHelp);
         }
         private void RefrashBtn_OnClick(GameObject obj)
@@ -403,6 +407,8 @@ namespace Fensabex.Application.Modules.ARGuide
                 girdsModel.SetActive(false);
                 smtPlayer.SetActive(false);
                 models.GetComponent<AudioHelper>().Stop();
+                timer?.Stop();
+                scanTimer?.Stop();
             }
         }
         private void LightBtn_OnClick(GameObject obj)

@@ -147,6 +147,7 @@ namespace Fensabex.Application.Modules.Build
             if (selfieGui != null)    
             {
                 selfieGui.gameObject.SetActive(false);
+                titlePlane.SetActive(true);
             }
             guidePlane.SetActive(false);
         }
@@ -314,6 +315,8 @@ namespace Fensabex.Application.Modules.Build
                 {
                     selfieGui =await  GuiManager.Instance.CreateUIGameObject<SelfieGui>(this.transform);
                     selfieGui.Init();
+                    // The overlay's own back button hides it, so the title panel comes back then.
+                    EventTriggerListener.Get(selfieGui.GetComponent<GameObjectRef>()["BackBtn"]).OnClick += o => titlePlane.SetActive(true);
                     titlePlane.SetActive(false);
                 }
                 else
@@ -442,6 +445,7 @@ namespace Fensabex.Application.Modules.Build
             {
                 SetMoveModel(true);
                 selfieGui.gameObject.SetActive(false);
+                titlePlane.SetActive(true);
             }
             if (guidePlane.activeSelf)
             {

@@ -101,7 +101,7 @@ namespace Fensabex.Application.Modules.Build
         private void DownLoadFinishShot(string path ,Texture2D texture2D)
         {
             string imageName = CaptureScreenService.Instance.GetCurTime()+ ".png";
-            // The callback only marks the image saved; the code string is not checked.
+            // The callback gets an error message when saving failed, and null when it worked.
             NativeGallery.SaveImageToGallery(texture2D, "TaldeTec", imageName, (string code) =>
             {
                 SaveDCIMFinish(code);
@@ -110,6 +110,11 @@ namespace Fensabex.Application.Modules.Build
 
         void SaveDCIMFinish(string code)
         {
+            // A failed save is not marked, so the user can save again.
+            if (!string.IsNullOrEmpty(code))
+            {
+                return;
+            }
             isDown = true;
             downloadTxt.text = isDown == false ? "保存" : "已保存";
             Toast.Instance.ShowMessage("保存到本地相册");
