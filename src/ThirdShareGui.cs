@@ -97,13 +97,14 @@ public class ThirdShareGui : uFrameComponent
 	}
 
 		/// <summary>
-		/// A nonzero platform already set on ShareService hides the picker and turns on autoPlay;
-		/// zero shows the picker.
+		/// A nonzero platform already set on ShareService is taken, hides the picker and turns on
+		/// autoPlay; zero shows the picker.
 		/// </summary>
 		public void InitData()
 		{
 			if (ShareService.Instance.PlatformType != 0)
 			{
+				_platformType = ShareService.Instance.PlatformType;
 				SetAutoPlay(true);
 				return;
 			}

@@ -79,7 +79,8 @@ public class TimerService : SystemServiceMonoBehavior
     }
 
     /// <summary>
-    /// After this, freeTimers is null, so BorrowTimer and ReturnTimer must not be called again.
+    /// After this, freeTimers is null, so BorrowTimer must not be called again; ReturnTimer then
+    /// does nothing.
     /// </summary>
     internal void Dispose()
     {
@@ -94,6 +95,7 @@ public class TimerService : SystemServiceMonoBehavior
             timerGO = null;
         }
         freeTimers = null;
+        destroyed = true;
     }
 
     protected override void OnDestroy()

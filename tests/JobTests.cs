@@ -218,6 +218,8 @@ namespace Fensabex.Tests
                 app.Run("pinch 100 30", "drag 1 50 0");
                 Assert.True(model.localScale.x > 31);
                 Assert.Equal(50, model.localPosition.x, 1);
+                app.Run("pinch 6000 0");
+                Assert.Equal(120, model.localScale.x);
             }
         }
 

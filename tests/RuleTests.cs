@@ -163,9 +163,7 @@ namespace Fensabex.Tests
                 Assert.Same(texture, Await(cache.LoadTexture2DFromServer("coco1.png"), app));
                 Assert.Single(app.Output.Split('\n'), l => l.Contains("/Img/coco1.png"));
 
-                var missing = cache.LoadTexture2DFromServer("none.png");
-                app.Run("wait 1");
-                Assert.False(missing.IsCompleted);
+                Assert.Null(Await(cache.LoadTexture2DFromServer("none.png"), app));
                 Assert.Contains("Error: URL = http://app-server.example/resources/yezizhai/Img/none.png", app.Output);
             }
         }
@@ -309,6 +307,14 @@ namespace Fensabex.Tests
                 app.Run("wait 0.2");
                 Assert.Contains("[share] SinaWeibo: {\"contentType\":2,\"shareType\":2,\"imagePath\":\"/tmp/a.png\"}\n", app.Output);
                 Assert.Null(App.Find("ThirdShareGui(Clone)"));
+
+                share = Await(GuiManager.Instance.CreateUIGameObject<ThirdShareGui>(App.Find("Overlay").transform), app);
+                ShareService.Instance.PlatformType = PlatformType.QQ;
+                share.SetImage(2, "/tmp/b.png");
+                share.InitData();
+                share.PlayShare();
+                app.Run("wait 0.2");
+                Assert.Contains("[share] QQ: {\"contentType\":2,\"shareType\":2,\"imagePath\":\"/tmp/b.png\"}\n", app.Output);
             }
         }
 

@@ -41,19 +41,18 @@ namespace FensaBex.Common
 
             var oldScale = transform.localScale;
             var newScale = new Vector3 (oldScale.x + offset, oldScale.y + offset, oldScale.z + offset) ;
-            // Scale is written only while every axis stays above 5; otherwise the frame's change
-            // is dropped.
+            // The scale stays within 5 and 120: a change that takes any axis to 5 or below sets
+            // it to 5, and one that takes any axis to 120 or above sets it to 120.
             if(newScale.x>5 && newScale.y>5 && newScale.z>5){
                transform.localScale=newScale;
             }else{
                 newScale=Vector3.one*5;
             }
-            // The same rule applies at the upper end: a change reaching 120 on any axis is not
-            // written.
             if(newScale.x<120 && newScale.y<120 && newScale.z<120){
                transform.localScale=newScale;
             }else{
                 newScale=Vector3.one*120;
+                transform.localScale=newScale;
             }
             //旋转
             Vector2 newPos1 = newTouch2.deltaPosition ;

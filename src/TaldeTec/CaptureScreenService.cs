@@ -38,7 +38,8 @@ namespace TaldeTec
             var uiCam = CameraHelper.Instance.UiCamera;
             var sceneCam = CameraHelper.Instance.ScanCamera;
 
-            var render = new RenderTexture((int)rect.width, (int)rect.height, 20);   //申请RT
+            // The cameras render the whole screen, and the rect is read from it.
+            var render = new RenderTexture(Screen.width, Screen.height, 20);   //申请RT
 
             //绑定摄像机
             sceneCam.targetTexture = render;

@@ -45,8 +45,7 @@ namespace TaldeTec
         public async Task<Texture2D> LoadTexture2DFromServer(string shortUrl)
         {
             var tcs = new TaskCompletionSource<Texture2D>();
-            // If the download yields no texture the callback never runs, so the awaiting task
-            // never completes.
+            // A download that fails or yields no texture completes the task with null.
             LoadTexture2DFromServer(shortUrl, r => { tcs.SetResult(r); });
             return await tcs.Task;
         }
@@ -59,15 +58,19 @@ namespace TaldeTec
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("URL = " + www.url + "\nError = " + www.error);
+                callback?.Invoke(null);
+                yield break;
             }
 
-            if (www.texture != null)
+            // Each read of www.texture makes a new texture, so it is read once.
+            var texture = www.texture;
+            if (texture != null)
             {
                 // Only non-null textures are cached, so a failed url is retried on the next
                 // request.
-                _caches[shortUrl] = www.texture;
-                callback?.Invoke(www.texture);
+                _caches[shortUrl] = texture;
             }
+            callback?.Invoke(texture);
         }
     }
 }
