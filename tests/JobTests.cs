@@ -192,6 +192,14 @@ namespace Fensabex.Tests
                 app.Run("click VideoBg");
                 Assert.False(video.isPlaying);
                 Assert.Null(App.Find("VideoObj"));
+
+                var panel = video.transform;
+                app.Run("click CocoItem0", "wait 0.5", "click FullScreen");
+                Assert.Equal(270, panel.localEulerAngles.z, 1);
+                app.Run("back", "click CocoItem1", "wait 0.5");
+                Assert.Equal(0, panel.localEulerAngles.z, 1);
+                app.Run("click FullScreen");
+                Assert.Equal(270, panel.localEulerAngles.z, 1);
             }
         }
 

@@ -235,6 +235,46 @@ namespace Fensabex.Tests
                 Assert.False(main.gameObject.activeSelf);
                 main.Show();
                 Assert.True(main.gameObject.activeSelf);
+
+                manager.ReleaseGui(Await(manager.OpenAsync<HelpGui>(), app));
+                Assert.Same(main, manager.LastLoadedGui);
+                manager.OpenBack<HelpGui>();
+                Assert.True(app.Until(() => app.Gui<HelpGui>()?.IsOpened == true, 5));
+                manager.CloseBack("HelpGui");
+                Assert.Same(main, manager.LastLoadedGui);
+
+                var missing = manager.OpenAsync("NoSuchGui");
+                Assert.True(app.Until(() => missing.IsFaulted, 5));
+                var again = manager.OpenAsync("NoSuchGui");
+                Assert.True(app.Until(() => again.IsFaulted, 5));
+            }
+        }
+
+        [Fact]
+        public void AssetsThatCannotBeHadFinishTheirLoadWithNothing()
+        {
+            using (var app = new App(serverUp: false, boot: false))
+            {
+                var resources = new GameObject("Resources").AddComponent<ResourceService>();
+                Assert.Null(Await(resources.LoadAudioClipAsync("Girls"), app));
+            }
+        }
+
+        [Fact]
+        public void AudioCallsBackAtTheClipsEndButNotWhenPaused()
+        {
+            using (var app = new App(serverUp: false, boot: false))
+            {
+                var audio = new GameObject("Audio", typeof(AudioSource)).AddComponent<AudioHelper>();
+                var ends = 0;
+                audio.Play(AudioClip.Create("Clip", 22050, 1, 22050, false), () => ends++);
+                app.Run("wait 0.5");
+                audio.Pause();
+                app.Run("wait 1");
+                Assert.Equal(0, ends);
+                audio.PlayAtferPause(() => ends++);
+                app.Run("wait 1");
+                Assert.Equal(1, ends);
             }
         }
 

@@ -49,9 +49,10 @@ namespace Fensabex.Infrastructure
         {
             get
             {
-                // True only when a clip is assigned, it is not playing, and time is short of its
-                // length. Stop clears the clip, so a stopped source does not count as paused.
-                return mAudioSource.clip != null && !mAudioSource.isPlaying && mAudioSource.time < mAudioSource.clip.length;
+                // True only when a clip is assigned, it is not playing, and time is past its start
+                // and short of its length; a clip that played to its end is back at time 0. Stop
+                // clears the clip, so a stopped source does not count as paused.
+                return mAudioSource.clip != null && !mAudioSource.isPlaying && mAudioSource.time > 0 && mAudioSource.time < mAudioSource.clip.length;
             }
         }
 

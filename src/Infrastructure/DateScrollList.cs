@@ -86,11 +86,11 @@ namespace Fensabex.Infrastructure
         /// <param name="index"></param>
         public void ScrollTo(int index)
         {
-            // The index is clamped to the list range. The move is relative to the current position
-            // at 58 units per item, so index 3 adds 174 to y.
+            // The index is clamped to the list range. The content is placed 58 units per item from
+            // its start, wherever it is now, so index 3 puts y at 174.
             index = Mathf.Clamp(index, 0, mItemList.Count - 1);
             var pos = mContent.anchoredPosition;
-            pos += new Vector2(0, 58 * index);
+            pos.y = 58 * index;
             mContent.anchoredPosition = pos;
         }
 

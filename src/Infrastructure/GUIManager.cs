@@ -77,7 +77,7 @@ namespace Fensabex.Infrastructure
             if (!_uiPrefabs.ContainsKey(prefabName))
             {
                 var go = await ResourceService.LoadPrefabAsync(prefabName);
-                _uiPrefabs.Add(prefabName, go);
+                _uiPrefabs[prefabName] = go;
             }
             uiObj = Instantiate(_uiPrefabs[prefabName]);
             uiObj.transform.SetParent(parent, false);
@@ -115,19 +115,28 @@ namespace Fensabex.Infrastructure
             }
             else
             {
-                var task = ResourceService.LoadGuiAsync(guiName);
-                GameObject prefab = await task;
+                // A screen that fails to load leaves the loading list, so a later open tries again.
+                try
+                {
+                    var task = ResourceService.LoadGuiAsync(guiName);
+                    GameObject prefab = await task;
 
-                prefab.name = guiName;
-                BaseGui temp = prefab.GetComponent<BaseGui>();
-                _loadedGui[guiName] = temp;
+                    prefab.name = guiName;
+                    BaseGui temp = prefab.GetComponent<BaseGui>();
+                    _loadedGui[guiName] = temp;
 
-                prefab.transform.SetParent(_belongLayerTransforms[temp.BelongLayer], false);
-                // Init runs only on first load; reopening skips it.
-                temp.Init();
-                temp.SetArgsStart(args);
-                temp.SetArgs();
-                temp.Open();
+                    prefab.transform.SetParent(_belongLayerTransforms[temp.BelongLayer], false);
+                    // Init runs only on first load; reopening skips it.
+                    temp.Init();
+                    temp.SetArgsStart(args);
+                    temp.SetArgs();
+                    temp.Open();
+                }
+                catch
+                {
+                    _loadingdGui.Remove(guiName);
+                    throw;
+                }
             }
             if (_loadingdGui.Contains(guiName))
             {
@@ -187,13 +196,14 @@ namespace Fensabex.Infrastructure
         }
 
         /// <summary>
-        /// Reapplies the open state recorded by the last OpenBack. It calls gui.Close directly, so
-        /// the screen is not removed from singleLoadedGui.
+        /// Reapplies the open state recorded by the last OpenBack. The closed screen leaves
+        /// singleLoadedGui, as it does in Close.
         /// </summary>
         public void CloseBack(BaseGui gui)
         {
             if (gui.IsOpened)
             {
+                singleLoadedGui.Remove(gui);
                 gui.Close();
             }
 
@@ -300,6 +310,7 @@ namespace Fensabex.Infrastructure
         {
             gui.Cleanup();
             _loadedGui.Remove(gui.name);
+            singleLoadedGui.Remove(gui);
             Destroy(gui.gameObject);
         }
 
@@ -309,6 +320,7 @@ namespace Fensabex.Infrastructure
             {
                 kv.Value.Close();
                 kv.Value.Cleanup();
+                singleLoadedGui.Remove(kv.Value);
                 Destroy(kv.Value.gameObject);
             }
             // Cleared after the loop, because removing entries inside the foreach would throw.

@@ -58,8 +58,7 @@ namespace Fensabex.Infrastructure
             base.OnPointerDown(eventData);
             lastTime = UnityEngine.Time.time;
             isPress = true;
-            // Set only while unset. If a press takes longer than 600 ms, it keeps that earlier
-            // down time until OnPointerExit resets it.
+            // Set only while unset; every release and OnPointerExit reset it.
             if (m_firstTime.Equals(default(DateTime)))
             {
                 m_firstTime = DateTime.Now;
@@ -69,6 +68,8 @@ namespace Fensabex.Infrastructure
         public override void OnPointerUp(PointerEventData eventData)
         {
             base.OnPointerUp(eventData);
+            // A release ends the press, so the long press does not fire after it.
+            isPress = false;
             if (!m_firstTime.Equals(default(DateTime)))
             {
                 m_secondTime = DateTime.Now;
@@ -77,14 +78,15 @@ namespace Fensabex.Infrastructure
             if (!m_firstTime.Equals(default(DateTime)) && !m_secondTime.Equals(default(DateTime)))
             {
                 TimeSpan ts = m_secondTime.Subtract(m_firstTime);
-                // Elapsed milliseconds from the Seconds and Milliseconds parts. For example, 0 s
-                // 450 ms gives 450 and counts; 1 s 200 ms gives 1200 and does not.
-                if (ts.Seconds * 1000 + ts.Milliseconds <= 600)
+                // Elapsed milliseconds in all. For example, 450 ms counts; 1 s 200 ms gives 1200
+                // and does not.
+                if (ts.TotalMilliseconds <= 600)
                 {
                     OnPointPressCallback?.Invoke(gameObject);
                     resetTime();
                 }
             }
+            resetTime();
         }
 
         public override void OnPointerExit(PointerEventData eventData)

@@ -62,7 +62,7 @@ namespace Fensabex.Infrastructure
 
         private void On_PinchEnd(Gesture gesture)
         {
-            OnTwistEnd?.Invoke();
+            OnPinchEnd?.Invoke();
         }
 
         private void On_TwistEnd(Gesture gesture)

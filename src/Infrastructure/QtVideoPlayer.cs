@@ -85,6 +85,8 @@ namespace Fensabex.Infrastructure
             Release();
 
             FullScreen(false);
+            // The button is back in its first state, so the next tap goes to full screen again.
+            mFullScreenBtn.IsActive = true;
 
             this.url = url;
             string videoPlayerUrl = ResourceService.Instance.GetVideoUrl(url);

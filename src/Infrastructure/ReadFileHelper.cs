@@ -20,7 +20,9 @@ namespace Fensabex.Infrastructure
             {
 
             }
-            return www.text;
+            var text = www.text;
+            www.Dispose();
+            return text;
         }
     }
 }

@@ -49,15 +49,14 @@ namespace Fensabex.Infrastructure
             StartCoroutine(LoadAsset<GameObject>("gui", guiName,
                 delegate (GameObject r)
                 {
-                    // The callback receives a new instance, not the bundle asset. LoadPrefabAsync
-                    // below passes the asset itself without instantiating it.
-                    callback(GameObject.Instantiate(r));
+                    // The callback receives a new instance, not the bundle asset, or null when there is
+                    // none. LoadPrefabAsync below passes the asset itself without instantiating it.
+                    callback(r == null ? null : GameObject.Instantiate(r));
                 }));
         }
 
         /// <summary>
-        /// The task completes only if the loader calls back. When AssetBundleManager returns no
-        /// request, LoadAsset exits early and this await never finishes.
+        /// Gives null when AssetBundleManager cannot provide the screen.
         /// </summary>
         public async Task<GameObject> LoadGuiAsync(string guiName)
         {
@@ -180,7 +179,7 @@ namespace Fensabex.Infrastructure
             StartCoroutine(LoadAsset<UnityEngine.GameObject>("models", modelName,
                 (r) =>
                 {
-                    callback(GameObject.Instantiate(r));
+                    callback(r == null ? null : GameObject.Instantiate(r));
                 }));
         }
 
@@ -206,7 +205,7 @@ namespace Fensabex.Infrastructure
             StartCoroutine(LoadAsset<UnityEngine.GameObject>("effect", effectName,
                 (r) =>
                 {
-                    callback(GameObject.Instantiate(r));
+                    callback(r == null ? null : GameObject.Instantiate(r));
                 }));
         }
         
@@ -304,11 +303,11 @@ namespace Fensabex.Infrastructure
         /// <returns></returns>
         IEnumerator LoadAsset<T>(string assetBundleName, string assetName, Action<T> callback) where T : UnityEngine.Object
         {
-            // When no request is returned, the coroutine ends and the callback is never called.
-            // Any awaiting Task then never completes.
+            // When no request is returned, the callback gets null, so an awaiting Task completes.
             AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(T));
             if (request == null)
             {
+                callback(null);
                 yield break;
             }
             yield return StartCoroutine(request);
@@ -331,6 +330,7 @@ namespace Fensabex.Infrastructure
             AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(T));
             if (request == null)
             {
+                callback(null);
                 yield break;
             }
             yield return StartCoroutine(request);

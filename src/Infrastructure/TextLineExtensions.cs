@@ -54,17 +54,18 @@ namespace Fensabex.Infrastructure
             textcomp.text = "";
             float onelineHeight = textcomp.preferredHeight;
             string str = "";
-            for (int i = 0; i < text.Length; i++)
+            for (int i = 0; i <= text.Length; i++)
             {
-                // Checked before appending. Returns empty when the whole string fits, otherwise
-                // the text up to and including the character that overflowed.
+                // Checked before appending, and once more after the last character. Returns empty
+                // when the whole string fits, otherwise the text up to and including the character
+                // that overflowed.
                 if (1 + (int)((textcomp.preferredHeight - onelineHeight) / onelineHeight / textcomp.lineSpacing) > lineCount)
                 {
                     str = textcomp.text;
 
                     break;
                 }
-                textcomp.text += text[i];
+                if (i < text.Length) textcomp.text += text[i];
             }
             return str;
         }

@@ -71,7 +71,7 @@ namespace Fensabex.Infrastructure
         // 
         public void Dispose()
         {
-            StopAllCoroutines();
+            ClearCoroutine();
             ClearNotifiers();
         }
 

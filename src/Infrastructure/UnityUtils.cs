@@ -15,9 +15,10 @@ namespace Fensabex.Infrastructure
             }
 
             // Sets overrideSprite, so image.sprite stays unchanged. The pivot is copied from the
-            // current sprite, or default when there is none. Null input does nothing.
+            // current sprite, where it is in pixels, as a fraction of its size, or default when
+            // there is none. Null input does nothing.
             image.overrideSprite = Sprite.Create(texture,
-                new Rect(Vector2.zero, new Vector2(texture.width, texture.height)),image.sprite?.pivot??default);
+                new Rect(Vector2.zero, new Vector2(texture.width, texture.height)),image.sprite == null ? default : new Vector2(image.sprite.pivot.x / image.sprite.rect.width, image.sprite.pivot.y / image.sprite.rect.height));
         }
 
         //获取StreamingAssets目录
@@ -169,7 +170,7 @@ namespace Fensabex.Infrastructure
                 {
                     if ((i - centerY) * (i - centerY) + (j - CenterX) * (j - CenterX) > r)
                     {
-                        Color temp = source.GetPixelBilinear(j, i);
+                        Color temp = source.GetPixel(j, i);
                         temp.a = 0;
                         source.SetPixel(j, i, temp);
                     }

@@ -201,7 +201,8 @@ namespace UnityEngine
 
         public float time
         {
-            get => clip == null ? 0 : _playing ? Math.Min(Time.time - _startedAt, clip.length) : _pausedAt;
+            // Back at 0 once the clip has played to its end, as in Unity.
+            get => clip == null ? 0 : _playing ? (isPlaying ? Time.time - _startedAt : 0) : _pausedAt;
             set
             {
                 _pausedAt = value;
@@ -215,7 +216,7 @@ namespace UnityEngine
             {
                 return;
             }
-            var from = isPlaying || _pausedAt >= clip.length ? 0 : _pausedAt;
+            var from = _playing || _pausedAt >= clip.length ? 0 : _pausedAt;
             _startedAt = Time.time - from;
             _playing = true;
             Debug.Log($"[audio] play {clip.name} ({clip.length:0.#} s)");

@@ -166,11 +166,14 @@ namespace UnityEngine
 
         public Rect rect { get; private set; }
 
+        /// <summary>
+        /// In pixels, as in Unity; Create takes it as a fraction of the rect.
+        /// </summary>
         public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture.name };
         }
     }
 }
