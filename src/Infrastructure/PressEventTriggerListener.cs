@@ -83,7 +83,6 @@ namespace Fensabex.Infrastructure
                 if (ts.TotalMilliseconds <= 600)
                 {
                     OnPointPressCallback?.Invoke(gameObject);
-                    resetTime();
                 }
             }
             resetTime();

@@ -93,16 +93,7 @@ namespace Fensabex.Application.Common
                 }
 
                 // A body that is not valid JSON gives the default result as well.
-                AbpRestResult<T> result;
-                try
-                {
-                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
-                }
-                catch (JsonException)
-                {
-                    result = new AbpRestResult<T>();
-                }
-                tcs.SetResult(result);
+                tcs.SetResult(ParseResult<T>(r));
             }));
 
             return await tcs.Task;
@@ -123,16 +114,7 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                AbpRestResult<T> result;
-                try
-                {
-                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
-                }
-                catch (JsonException)
-                {
-                    result = new AbpRestResult<T>();
-                }
-                tcs.SetResult(result);
+                tcs.SetResult(ParseResult<T>(r));
             }));
 
             return await tcs.Task;
@@ -153,16 +135,7 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                AbpRestResult<T> result;
-                try
-                {
-                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
-                }
-                catch (JsonException)
-                {
-                    result = new AbpRestResult<T>();
-                }
-                tcs.SetResult(result);
+                tcs.SetResult(ParseResult<T>(r));
             }));
             
             return await tcs.Task;
@@ -186,22 +159,28 @@ namespace Fensabex.Application.Common
                     return;
                 }
 
-                AbpRestResult<T> result;
-                try
-                {
-                    result = JsonConvert.DeserializeObject<AbpRestResult<T>>(r);
-                }
-                catch (JsonException)
-                {
-                    result = new AbpRestResult<T>();
-                }
-                tcs.SetResult(result);
+                tcs.SetResult(ParseResult<T>(r));
             }));
             
             return await tcs.Task;
         }
 
         #endregion
+
+        /// <summary>
+        /// The body as a result, or the default result when it is not valid JSON.
+        /// </summary>
+        private static AbpRestResult<T> ParseResult<T>(string body)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<AbpRestResult<T>>(body);
+            }
+            catch (JsonException)
+            {
+                return new AbpRestResult<T>();
+            }
+        }
 
         private IEnumerator _Action(string url, string httpVerb, string bodyData, Action<string> callback)
         {
